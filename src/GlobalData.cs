@@ -116,6 +116,7 @@ namespace JustInbox
 		public static Color gActionTextColor = Color.Green;
 		public static int gMaxFoes = 100;
 		public static int gFoesInUse = 0;
+		public static bool gExistingFoes = false;
 		public static Color gFoesTextColor = Color.Blue;
 		public static int gFoesIcon = 3;
 		public static string[] gFoes = new string[gMaxFoes];

@@ -1731,6 +1731,7 @@ using System.Net.Sockets;
         GlobalData.gFoesTextColor = FoeSer.fFoesTextColor;
         GlobalData.gFoes = FoeSer.fFoes;
         GlobalData.gFoesSelectFlag = FoeSer.fFoesSelectFlag;
+        GlobalData.gExistingFoes = true;
 
       }
 
