@@ -59,7 +59,7 @@ namespace JustInbox
 
             // count the number of active accounts
             NoOfAccounts = 0;
-            for (i = 0; i < 6; i++)
+            for (i = 0; i < MAXACCOUNT; i++)
             {
                 if (tActive[i]) NoOfAccounts++;
             }
