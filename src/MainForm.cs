@@ -2426,7 +2426,6 @@ using System.Net.Sockets;
         if (result5 == DialogResult.Yes)
         {
           e.Cancel = false;
-          Application.Exit();
         
         }
         else

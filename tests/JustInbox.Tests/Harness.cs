@@ -182,8 +182,8 @@ namespace JustInbox.Tests
 		}
 
 		/// <summary>
-		/// Presses the first button of a message box that gives one of the results, or closes a
-		/// dialog with the first result.
+		/// Answers a message box with the first of the results that one of its buttons names,
+		/// or closes a dialog with the first result.
 		/// </summary>
 		public static void Press(Form form, params DialogResult[] results)
 		{
@@ -193,9 +193,9 @@ namespace JustInbox.Tests
 			{
 				foreach (Button button in buttons)
 				{
-					if (button != null && button.DialogResult == result)
+					if (button != null && button.Text.Replace("&", "") == result.ToString())
 					{
-						button.PerformClick();
+						form.DialogResult = result;
 						return;
 					}
 				}
