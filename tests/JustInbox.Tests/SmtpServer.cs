@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace JustInbox.Tests
+{
+	/// <summary>
+	/// A small SMTP receiver on 127.0.0.1 for the tests: it accepts every mail and keeps each one
+	/// as "RCPT|DATA" in Mails.
+	/// </summary>
+	public sealed class SmtpServer : IDisposable
+	{
+		public readonly List<string> Mails = new List<string>();
+		private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+
+		public SmtpServer()
+		{
+			listener.Start();
+			Thread thread = new Thread(Serve);
+			thread.IsBackground = true;
+			thread.Start();
+		}
+
+		public int Port
+		{
+			get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
+		}
+
+		private void Serve()
+		{
+			try
+			{
+				while (true)
+				{
+					using (Socket socket = listener.AcceptSocket())
+					{
+						Session(socket);
+					}
+				}
+			}
+			catch (SocketException)
+			{
+			}
+			catch (ObjectDisposedException)
+			{
+			}
+		}
+
+		private void Session(Socket socket)
+		{
+			Send(socket, "220 localhost ready");
+			string pending = "", rcpt = "";
+			bool data = false;
+			byte[] buffer = new byte[4096];
+			int n;
+			while ((n = socket.Receive(buffer)) > 0)
+			{
+				pending += Encoding.ASCII.GetString(buffer, 0, n);
+				if (data)
+				{
+					int end = pending.IndexOf("\r\n.\r\n");
+					if (end < 0)
+					{
+						continue;
+					}
+					lock (Mails)
+					{
+						Mails.Add(rcpt + "|" + pending.Substring(0, end));
+					}
+					pending = pending.Substring(end + 5);
+					data = false;
+					Send(socket, "250 OK queued");
+				}
+				int eol;
+				while (!data && (eol = pending.IndexOf("\r\n")) >= 0)
+				{
+					string line = pending.Substring(0, eol);
+					pending = pending.Substring(eol + 2);
+					string verb = line.Split(' ')[0].ToUpperInvariant();
+					if (verb == "EHLO" || verb == "HELO")
+					{
+						Send(socket, "250 localhost");
+					}
+					else if (verb == "RCPT")
+					{
+						rcpt = line.Substring(line.IndexOf(':') + 1).Trim('<', '>', ' ');
+						Send(socket, "250 OK");
+					}
+					else if (verb == "DATA")
+					{
+						data = true;
+						Send(socket, "354 go ahead");
+					}
+					else if (verb == "QUIT")
+					{
+						Send(socket, "221 bye");
+						return;
+					}
+					else
+					{
+						Send(socket, "250 OK");
+					}
+				}
+			}
+		}
+
+		private static void Send(Socket socket, string line)
+		{
+			socket.Send(Encoding.ASCII.GetBytes(line + "\r\n"));
+		}
+
+		public void Dispose()
+		{
+			listener.Stop();
+		}
+	}
+}
