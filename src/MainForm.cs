@@ -1030,6 +1030,16 @@ using System.Net.Sockets;
       if (GlobalData.gAutoFlag)
       {
         this.Hide();
+        //'A timer check that keeps failing stops the timer
+        if (GlobalData.gMsgError)
+        {
+          GlobalData.gServerErrors++;
+        }
+        else
+        {
+          GlobalData.gServerErrors = 0;
+        }
+        timeoutFlag = GlobalData.gServerErrors >= GlobalData.gErrorThreshold;
       }
 
 

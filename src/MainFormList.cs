@@ -19,7 +19,17 @@ using System.Windows.Forms;
       //'The layout is kept as designed; Load sets this size again.
       this.AutoScale = false;
       JustInboxSize = this.Size;
+      this.Shown += new System.EventHandler(this.MainForm_Shown);
     } //MainForm
+
+    //'Hide in Load does not keep the form from being shown: a start in timer mode hides it here.
+    private void MainForm_Shown(object sender, System.EventArgs e)
+    {
+      if (GlobalData.gAutoFlag)
+      {
+        this.Hide();
+      }
+    } //MainForm_Shown
 
     //'Fills the message list from the last check, marks friends, junk and action keys,
     //'and runs the actions that are new.

@@ -1,0 +1,154 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace JustInbox.Tests
+{
+	/// <summary>
+	/// Timer mode from the tray: checks on the timer, stops on errors, pops up for friends.
+	/// </summary>
+	public class TimerTests
+	{
+		private static void Wait(int milliseconds)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (watch.ElapsedMilliseconds < milliseconds)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
+		}
+
+		private static int Checks(Pop3Server server, string user)
+		{
+			return server.CommandsOf(user).FindAll(command => command.StartsWith("USER")).Count;
+		}
+
+		[Fact]
+		public void TimerChecksAgainUntilStopped()
+		{
+			Program.NewOptionsFolder();
+			using (Pop3Server server = new Pop3Server())
+			{
+				server.AddBox("ann", "pw", Pop3Server.Message("carol@example.com", "Lunch", "c"));
+				Program.Account(0, "Ann", server, "ann", "pw");
+				MainForm form = Program.Start();
+				GlobalData.gTimerWait = 300;
+				using (Dialogs dialogs = Dialogs.Accept())
+				{
+					Program.Toolbar(form, "TimerButton");
+					Assert.False(form.Visible);
+					Assert.Equal(1, Checks(server, "ann"));
+					Assert.StartsWith("JustInbox Timer Mode - Messages Waiting = 1", form.notifyIcon1.Text);
+					Wait(1000);
+					Assert.True(Checks(server, "ann") >= 2);
+					Program.Menu(form, "menuItem3");
+					int checks = Checks(server, "ann");
+					Wait(800);
+					Assert.Equal(checks, Checks(server, "ann"));
+					Assert.True(form.Visible);
+					Assert.Empty(dialogs.Seen);
+				}
+				Program.Stop(form);
+			}
+		}
+
+		[Fact]
+		public void ServerErrorsUpToTheThresholdStopTheTimer()
+		{
+			Program.NewOptionsFolder();
+			using (Pop3Server server = new Pop3Server())
+			{
+				server.AddBox("ann", "pw", Pop3Server.Message("carol@example.com", "Lunch", "c"));
+				Program.Account(0, "Ann", server, "ann", "wrong");
+				MainForm form = Program.Start();
+				GlobalData.gTimerWait = 200;
+				using (Dialogs dialogs = Dialogs.Accept())
+				{
+					Program.Toolbar(form, "TimerButton");
+					Wait(1500);
+					Assert.Empty(dialogs.Seen);
+				}
+				Assert.Equal(GlobalData.gErrorThreshold, Checks(server, "ann"));
+				Assert.False(form.WaitTimer.Enabled);
+				Assert.Contains("Timeout error", form.notifyIcon1.Text);
+				Program.Stop(form);
+			}
+		}
+
+		[Fact]
+		public void FriendPopupShowsInTimerModeUntilSuspended()
+		{
+			Program.NewOptionsFolder();
+			using (Pop3Server server = new Pop3Server())
+			{
+				server.AddBox("ann", "pw", Pop3Server.Message("alice@example.com", "Hi", "c"));
+				Program.Account(0, "Ann", server, "ann", "pw");
+				MainForm form = Program.Start();
+				GlobalData.gFriends[0] = "alice@";
+				GlobalData.gFriendsInUse = 1;
+				GlobalData.gTimerWait = 300;
+				using (Dialogs dialogs = new Dialogs((dialog, text) => Program.Click(dialog, "bSuspend")))
+				{
+					Program.Toolbar(form, "TimerButton");
+					Assert.Single(dialogs.Seen);
+					Assert.StartsWith("PopupFriend", dialogs.Seen[0]);
+					Wait(1000);
+					Assert.True(Checks(server, "ann") >= 2);
+					Assert.Single(dialogs.Seen);
+				}
+				Program.Menu(form, "menuItem3");
+				Program.Stop(form);
+			}
+		}
+
+		[Fact]
+		public void StartInTimerModeStartsHiddenAndChecking()
+		{
+			string folder = Program.NewOptionsFolder();
+			using (Pop3Server server = new Pop3Server())
+			{
+				server.AddBox("ann", "pw");
+				Program.Account(0, "Ann", server, "ann", "pw");
+				Directory.CreateDirectory(folder);
+				GlobalData.gStartupAuto = true;
+				new Util().PutOptions(Path.Combine(folder, "OptionsFile.dat"));
+				Program.Restart();
+				MainForm form = Program.Start();
+				Assert.True(GlobalData.gAutoFlag);
+				Assert.Equal(1, Checks(server, "ann"));
+				Assert.False(form.Visible);
+				Assert.True(form.WaitTimer.Enabled);
+				form.WaitTimer.Enabled = false;
+				Program.Stop(form);
+			}
+		}
+
+		[Fact]
+		public void HelpLooksForItsFileBesideTheProgram()
+		{
+			Program.NewOptionsFolder();
+			MainForm form = Program.Start();
+			string help = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "justinbox.chm");
+			using (Dialogs dialogs = Dialogs.Accept())
+			{
+				Program.Toolbar(form, "help");
+				Assert.Contains("Help File not found", dialogs.Seen[0]);
+				File.WriteAllText(help, "help");
+				try
+				{
+					Program.Menu(form, "MmenuItem9");
+				}
+				finally
+				{
+					File.Delete(help);
+				}
+				Assert.Equal(2, dialogs.Seen.Count);
+				Assert.DoesNotContain("Help File not found", dialogs.Seen[1]);
+			}
+			Program.Stop(form);
+		}
+	}
+}
