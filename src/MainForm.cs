@@ -1348,12 +1348,14 @@ using System.Net.Sockets;
             {
               SvrMsgNo[selectedItems] = AcntNo;
               MsgNo[selectedItems] = listView1.Items[i].SubItems[1].Text;
-              string sacc = GlobalData.gMsgAccount[i];
-              string sfrom = GlobalData.gMsgFrom[i];
+              //'The row's Index column names its message; rows may have been sorted.
+              int m = Convert.ToInt32(listView1.Items[i].SubItems[8].Text);
+              string sacc = GlobalData.gMsgAccount[m];
+              string sfrom = GlobalData.gMsgFrom[m];
               sfrom.ToString();
-              string subj = GlobalData.gMsgSubject[i];
-              string ssize = GlobalData.gMsgSize[i];
-              string sdate = GlobalData.gMsgDate[i];
+              string subj = GlobalData.gMsgSubject[m];
+              string ssize = GlobalData.gMsgSize[m];
+              string sdate = GlobalData.gMsgDate[m];
               sbLog.Append(crlf + "Item to Delete: Account = " + sacc + crlf);
               sbLog.Append("Sender: " + sfrom.ToString() + crlf);
               sbLog.Append("Subject: " + subj.ToString() + "  ");

@@ -145,8 +145,17 @@ namespace JustInbox.Tests
 			Program.Restart();
 			Assert.Equal("", Log.EventLog);
 			form = Program.Start();
-			Assert.Contains("first entry", Log.EventLog);
-			Assert.Contains("Testing", Log.EventLog);
+			string shown = null;
+			using (new Dialogs((dialog, text) =>
+			{
+				shown = Program.Field<TextBox>(dialog, "textLog").Text;
+				Program.Click(dialog, "bClose");
+			}))
+			{
+				Program.Toolbar(form, "ViewLog");
+			}
+			Assert.Contains("first entry", shown);
+			Assert.Contains("Testing", shown);
 
 			// With trimming on, the oldest part goes once the log passes gLogSize.
 			GlobalData.gLogSize = 200;

@@ -83,11 +83,15 @@ namespace JustInbox.Tests
 			{
 				server.RefuseDele.Add(1);
 				MainForm form = StartAndCheck();
-				form.listView1.Items[0].Selected = true;
+				// Subject, twice: descending, so carol's mail moves to the last row.
+				Program.Call(form, "listView1_ColumnClick", form.listView1, new ColumnClickEventArgs(3));
+				Program.Call(form, "listView1_ColumnClick", form.listView1, new ColumnClickEventArgs(3));
+				form.listView1.Items[2].Selected = true;
 				using (Dialogs.Accept())
 				{
 					Program.Call(form, "listView1_KeyDown", form.listView1, new KeyEventArgs(Keys.Delete));
 				}
+				Assert.Contains("Sender: carol@example.com", Log.EventLog);
 				Assert.Contains("Failed to DELE Msg No: 1", Log.EventLog);
 				Assert.Equal(2, server.Boxes["ann"].Count);
 				Program.Stop(form);

@@ -127,6 +127,31 @@ namespace JustInbox.Tests
 		}
 
 		[Fact]
+		public void HideGoesToTheTrayAndOpenBringsItBack()
+		{
+			Program.NewOptionsFolder();
+			MainForm form = Program.Start();
+			Program.Toolbar(form, "hide");
+			Assert.False(form.Visible);
+			Assert.Equal("JustInbox Idle", form.notifyIcon1.Text);
+			Program.Menu(form, "CmenuItem6");
+			Assert.True(form.Visible);
+			Assert.Equal("JustInbox", form.notifyIcon1.Text);
+
+			string about = null;
+			using (new Dialogs((dialog, text) =>
+			{
+				about = ((AboutForm)dialog).lName.Text + " " + ((AboutForm)dialog).lVersion.Text;
+				Dialogs.Press(dialog, DialogResult.OK);
+			}))
+			{
+				Program.Toolbar(form, "About");
+			}
+			Assert.Equal("JustInbox Version " + typeof(MainForm).Assembly.GetName().Version, about);
+			Program.Stop(form);
+		}
+
+		[Fact]
 		public void HelpLooksForItsFileBesideTheProgram()
 		{
 			Program.NewOptionsFolder();
