@@ -38,6 +38,13 @@ namespace JustInbox.Tests
 		{
 			foreach (Type type in new Type[] { typeof(GlobalData), typeof(FrnSer), typeof(FoeSer), typeof(ActionSer), typeof(Log), typeof(LogBuffer), typeof(MainForm) })
 			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly)
+					{
+						field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+					}
+				}
 				if (type.TypeInitializer != null)
 				{
 					type.TypeInitializer.Invoke(null, null);
@@ -134,6 +141,7 @@ namespace JustInbox.Tests
 	/// <summary>
 	/// Answers the modal dialogs that open while it lives, as a user would: each new dialog is
 	/// noted in Seen ("caption: text") and handed once to the answer, which presses its buttons.
+	/// Dialogs that an answer opens are answered too.
 	/// </summary>
 	public sealed class Dialogs : IDisposable
 	{
@@ -170,7 +178,9 @@ namespace JustInbox.Tests
 					handled.Add(form);
 					string text = Text(form);
 					Seen.Add(text);
-					answer(form, text);
+					// Mono fires no timer inside its own Tick: the answer runs after it, so that the
+					// dialogs it opens are found too.
+					form.BeginInvoke((MethodInvoker)(() => answer(form, text)));
 				}
 			}
 		}

@@ -9,23 +9,15 @@ namespace JustInbox.Tests
 {
 	public class KeysTests
 	{
-		// Program.Restart leaves gActionsInUse, which has no initializer, as it was; a new start has 0.
-		public KeysTests()
-		{
-			GlobalData.gActionsInUse = 0;
-		}
-
-		// Mono does not fire a timer inside its own Tick, so each answer runs after the tick
-		// that found its dialog; then the dialogs it opens are found too. An error closes the
-		// dialog and is noted in Seen, so that a broken job fails rather than hangs.
+		// An error closes the dialog and is noted in Seen, so that a broken job fails rather than hangs.
 		static Dialogs Answer(Action<Form> answer)
 		{
 			Dialogs dialogs = null;
-			dialogs = new Dialogs((f, text) => f.BeginInvoke((MethodInvoker)(() =>
+			dialogs = new Dialogs((f, text) =>
 			{
 				try { answer(f); }
 				catch (Exception e) { dialogs.Seen.Add(e.Message); Dialogs.Press(f, DialogResult.Cancel); }
-			})));
+			});
 			return dialogs;
 		}
 
@@ -151,7 +143,6 @@ namespace JustInbox.Tests
 			}
 			Program.Stop(form);
 			Program.Restart();
-			GlobalData.gActionsInUse = 0;
 			form = Program.Start();
 			Assert.Equal(2, GlobalData.gActionsInUse);
 			Assert.Equal(new[] { "Tell me", "Build" }, GlobalData.gActionName.Take(2));
