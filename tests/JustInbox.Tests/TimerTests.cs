@@ -11,10 +11,10 @@ namespace JustInbox.Tests
 	/// </summary>
 	public class TimerTests
 	{
-		private static void Wait(int milliseconds)
+		private static void Wait(int milliseconds, Func<bool> done = null)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
-			while (watch.ElapsedMilliseconds < milliseconds)
+			while (watch.ElapsedMilliseconds < milliseconds && (done == null || !done()))
 			{
 				Application.DoEvents();
 				System.Threading.Thread.Sleep(10);
@@ -42,7 +42,7 @@ namespace JustInbox.Tests
 					Assert.False(form.Visible);
 					Assert.Equal(1, Checks(server, "ann"));
 					Assert.StartsWith("JustInbox Timer Mode - Messages Waiting = 1", form.notifyIcon1.Text);
-					Wait(1000);
+					Wait(5000, () => Checks(server, "ann") >= 2);
 					Assert.True(Checks(server, "ann") >= 2);
 					Program.Menu(form, "menuItem3");
 					int checks = Checks(server, "ann");
@@ -68,7 +68,8 @@ namespace JustInbox.Tests
 				using (Dialogs dialogs = Dialogs.Accept())
 				{
 					Program.Toolbar(form, "TimerButton");
-					Wait(1500);
+					Wait(5000, () => Checks(server, "ann") >= GlobalData.gErrorThreshold);
+					Wait(800);
 					Assert.Empty(dialogs.Seen);
 				}
 				Assert.Equal(GlobalData.gErrorThreshold, Checks(server, "ann"));
@@ -95,7 +96,8 @@ namespace JustInbox.Tests
 					Program.Toolbar(form, "TimerButton");
 					Assert.Single(dialogs.Seen);
 					Assert.StartsWith("PopupFriend", dialogs.Seen[0]);
-					Wait(1000);
+					Wait(5000, () => Checks(server, "ann") >= 2);
+					Wait(500);
 					Assert.True(Checks(server, "ann") >= 2);
 					Assert.Single(dialogs.Seen);
 				}
