@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 
 namespace JustInbox.Tests
 {
@@ -12,28 +10,12 @@ namespace JustInbox.Tests
 	/// commands the program sends (USER, PASS, STAT, LIST, TOP, DELE, QUIT). DELE takes effect at
 	/// QUIT, as in POP3. Each command is kept in Commands as "user: COMMAND".
 	/// </summary>
-	public sealed class Pop3Server : IDisposable
+	public sealed class Pop3Server : LoopbackServer
 	{
 		public readonly List<string> Commands = new List<string>();
 		public readonly Dictionary<string, List<string>> Boxes = new Dictionary<string, List<string>>();
 		public readonly HashSet<int> RefuseDele = new HashSet<int>();
 		private readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
-		private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		private readonly Thread thread;
-
-		public Pop3Server()
-		{
-			listener.Start();
-			thread = new Thread(Serve);
-			thread.IsBackground = true;
-			thread.Start();
-		}
-
-		public int Port
-		{
-			get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
-		}
-
 		public void AddBox(string user, string password, params string[] messages)
 		{
 			lock (Boxes)
@@ -65,27 +47,7 @@ namespace JustInbox.Tests
 			return found;
 		}
 
-		private void Serve()
-		{
-			try
-			{
-				while (true)
-				{
-					using (Socket socket = listener.AcceptSocket())
-					{
-						Session(socket);
-					}
-				}
-			}
-			catch (SocketException)
-			{
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-		}
-
-		private void Session(Socket socket)
+		protected override void Session(Socket socket)
 		{
 			string user = "";
 			List<string> box = null;
@@ -203,21 +165,6 @@ namespace JustInbox.Tests
 				total += message.Length;
 			}
 			return total;
-		}
-
-		private static void Send(Socket socket, string line)
-		{
-			SendRaw(socket, line + "\r\n");
-		}
-
-		private static void SendRaw(Socket socket, string text)
-		{
-			socket.Send(Encoding.ASCII.GetBytes(text));
-		}
-
-		public void Dispose()
-		{
-			listener.Stop();
 		}
 	}
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 
 namespace JustInbox.Tests
 {
@@ -11,45 +9,11 @@ namespace JustInbox.Tests
 	/// A small SMTP receiver on 127.0.0.1 for the tests: it accepts every mail and keeps each one
 	/// as "RCPT|DATA" in Mails.
 	/// </summary>
-	public sealed class SmtpServer : IDisposable
+	public sealed class SmtpServer : LoopbackServer
 	{
 		public readonly List<string> Mails = new List<string>();
-		private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 
-		public SmtpServer()
-		{
-			listener.Start();
-			Thread thread = new Thread(Serve);
-			thread.IsBackground = true;
-			thread.Start();
-		}
-
-		public int Port
-		{
-			get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
-		}
-
-		private void Serve()
-		{
-			try
-			{
-				while (true)
-				{
-					using (Socket socket = listener.AcceptSocket())
-					{
-						Session(socket);
-					}
-				}
-			}
-			catch (SocketException)
-			{
-			}
-			catch (ObjectDisposedException)
-			{
-			}
-		}
-
-		private void Session(Socket socket)
+		protected override void Session(Socket socket)
 		{
 			Send(socket, "220 localhost ready");
 			string pending = "", rcpt = "";
@@ -105,16 +69,6 @@ namespace JustInbox.Tests
 					}
 				}
 			}
-		}
-
-		private static void Send(Socket socket, string line)
-		{
-			socket.Send(Encoding.ASCII.GetBytes(line + "\r\n"));
-		}
-
-		public void Dispose()
-		{
-			listener.Stop();
 		}
 	}
 }
