@@ -50,8 +50,6 @@ using System.Windows.Forms;
         item.SubItems.Add(GlobalData.gMsgDate[i]);
         item.SubItems.Add(GlobalData.gMsgSequence[i]);
         item.SubItems.Add(GlobalData.gAcntNo[i]);
-        item.UseItemStyleForSubItems = true;
-        item.ImageIndex = -1;
         listView1.Items.Add(item);
 
         string from = (GlobalData.gMsgFrom[i] + "").ToUpper();
