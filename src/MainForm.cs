@@ -143,6 +143,8 @@ using System.Net.Sockets;
       if (disposing && components != null)
       {
         components.Dispose();
+        //'The tray icon is not held by components: remove it while the display is open
+        notifyIcon1.Dispose();
       }
       base.Dispose(disposing);
     } //Dispose
