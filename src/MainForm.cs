@@ -1648,7 +1648,10 @@ using System.Net.Sockets;
         TE.ShowDialog();
         if (JustInbox.setup.CheckEmail() == 42)
         {
+          //'Mono reads the handle of a minimized form after Load, and Exit has disposed it
+          this.WindowState = System.Windows.Forms.FormWindowState.Normal;
           Application.Exit();
+          return;
         }
       }
 
@@ -2059,6 +2062,7 @@ using System.Net.Sockets;
         if (JustInbox.setup.CheckEmail() == 42)
         {
           Application.Exit();
+          return;
         };
       }
       GlobalData.gAutoFlag = false;
@@ -2098,6 +2102,7 @@ using System.Net.Sockets;
         if (JustInbox.setup.CheckEmail() == 42)
         {
           Application.Exit();
+          return;
         }
       }
       GlobalData.gAutoFlag = false;
@@ -2230,6 +2235,7 @@ using System.Net.Sockets;
             if (setup.CheckEmail() == 42)
             {
               Application.Exit();
+              return;
             }
           }
           GlobalData.gAutoFlag = false;
@@ -2262,6 +2268,7 @@ using System.Net.Sockets;
             if (setup.CheckEmail() == 42)
             {
               Application.Exit();
+              return;
             }
           }
           GlobalData.gAutoFlag = false;
@@ -2280,6 +2287,7 @@ using System.Net.Sockets;
             if (setup.CheckEmail() == 42)
             {
               Application.Exit();
+              return;
             }
           }
           GlobalData.gAutoFlag = true;
@@ -2332,6 +2340,7 @@ using System.Net.Sockets;
             if (setup.CheckEmail() == 42)
             {
               Application.Exit();
+              return;
             }
           }
           
@@ -2395,6 +2404,11 @@ using System.Net.Sockets;
 
     private void MainForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
     {
+      //'A trial that has ended closes at once: nothing is saved or asked
+      if (JustInbox.setup.CheckEmail() == 42)
+      {
+        return;
+      }
       //'Before we terminate save the items which have to survive between program runs
       string sentinelname = GlobalData.gOptionsPath + "\\Stats.dat";
       StatBuffer statbuf = new StatBuffer();
@@ -2462,6 +2476,7 @@ using System.Net.Sockets;
         if (JustInbox.setup.CheckEmail() == 42)
         {
           Application.Exit();
+          return;
         }
           }
 
@@ -2642,6 +2657,7 @@ using System.Net.Sockets;
         if (JustInbox.setup.CheckEmail() == 42)
         {
           Application.Exit();
+          return;
         };
       }
       KeyManage SearchParms = new KeyManage();
