@@ -1194,7 +1194,7 @@ using System.Net.Sockets;
         }
         GlobalData.gFriendFound = false;
         WaitTimer.Enabled = false;
-        if (!timeoutFlag)
+        if (!timeoutFlag && GlobalData.gAutoFlag)
         {
           WaitTimer.Interval = GlobalData.gTimerWait;
           WaitTimer.Enabled = true;
@@ -1207,7 +1207,6 @@ using System.Net.Sockets;
     {
 
       // Determine if clicked column is already the column that is being sorted.
-      GlobalData.gSortTypeNumber = false;
       switch (e.Column)
       {
         case 4:
@@ -2481,6 +2480,7 @@ using System.Net.Sockets;
           }
 
       GlobalData.gAutoFlag = true;
+      ContextAuto();
       Application.DoEvents();
       this.Hide();
       this.mainToolbar.Refresh();

@@ -5,8 +5,9 @@ using System.Windows.Forms;
 namespace JustInbox
 {
 	/// <summary>
-	/// The sound played when mail from a friend is listed. OK puts the choices into GlobalData,
-	/// and the Friends OK saves them; Cancel leaves GlobalData as it was.
+	/// The sound played when mail from a friend is listed. OK puts the file into GlobalData,
+	/// and the Friends OK saves it; Cancel leaves GlobalData as it was. The main window's
+	/// Friend Sound box turns the sound on and off.
 	/// </summary>
 	public class SetSound : System.Windows.Forms.Form
 	{
@@ -14,7 +15,6 @@ namespace JustInbox
 		private System.Windows.Forms.TextBox tSoundPath;
 		private System.Windows.Forms.Button bBrowse;
 		private System.Windows.Forms.Button bTest;
-		private System.Windows.Forms.CheckBox cBSoundOn;
 		private System.Windows.Forms.Button bOK;
 		private System.Windows.Forms.Button bCancel;
 		private System.ComponentModel.Container components = null;
@@ -43,7 +43,6 @@ namespace JustInbox
 			this.tSoundPath = new System.Windows.Forms.TextBox();
 			this.bBrowse = new System.Windows.Forms.Button();
 			this.bTest = new System.Windows.Forms.Button();
-			this.cBSoundOn = new System.Windows.Forms.CheckBox();
 			this.bOK = new System.Windows.Forms.Button();
 			this.bCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
@@ -81,15 +80,6 @@ namespace JustInbox
 			this.bTest.Text = "&Test";
 			this.bTest.Click += new System.EventHandler(this.bTest_Click);
 			// 
-			// cBSoundOn
-			// 
-			this.cBSoundOn.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.cBSoundOn.Location = new System.Drawing.Point(16, 72);
-			this.cBSoundOn.Name = "cBSoundOn";
-			this.cBSoundOn.Size = new System.Drawing.Size(112, 24);
-			this.cBSoundOn.TabIndex = 2;
-			this.cBSoundOn.Text = "Sound &on";
-			// 
 			// bOK
 			// 
 			this.bOK.DialogResult = System.Windows.Forms.DialogResult.OK;
@@ -117,7 +107,6 @@ namespace JustInbox
 			this.ClientSize = new System.Drawing.Size(320, 148);
 			this.Controls.Add(this.bCancel);
 			this.Controls.Add(this.bOK);
-			this.Controls.Add(this.cBSoundOn);
 			this.Controls.Add(this.bTest);
 			this.Controls.Add(this.bBrowse);
 			this.Controls.Add(this.tSoundPath);
@@ -138,7 +127,6 @@ namespace JustInbox
 		private void SetSound_Load(object sender, System.EventArgs e)
 		{
 			tSoundPath.Text = GlobalData.gFriendSoundPath;
-			cBSoundOn.Checked = GlobalData.gFriendsSound;
 		}
 
 		private void bBrowse_Click(object sender, System.EventArgs e)
@@ -165,7 +153,6 @@ namespace JustInbox
 		private void bOK_Click(object sender, System.EventArgs e)
 		{
 			GlobalData.gFriendSoundPath = tSoundPath.Text;
-			GlobalData.gFriendsSound = cBSoundOn.Checked;
 		}
 	}
 }

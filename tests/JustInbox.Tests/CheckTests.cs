@@ -110,6 +110,10 @@ namespace JustInbox.Tests
 			Assert.Equal("2 9 10 100", string.Join(" ", Sizes(list)));
 			Program.Call(form, "listView1_ColumnClick", list, new ColumnClickEventArgs(4));
 			Assert.Equal("100 10 9 2", string.Join(" ", Sizes(list)));
+			// A click on a column that is not sorted changes nothing, for the next check's rows too.
+			Program.Call(form, "listView1_ColumnClick", list, new ColumnClickEventArgs(7));
+			list.Sort();
+			Assert.Equal("100 10 9 2", string.Join(" ", Sizes(list)));
 			// From sorts as text, without regard to case.
 			list.Items[0].SubItems[2].Text = "Zed";
 			list.Items[1].SubItems[2].Text = "bob";

@@ -52,12 +52,13 @@ namespace JustInbox.Tests
 		}
 
 		[Fact]
-		public void SetSoundOkKeepsTheChoicesAndCancelLeavesThem()
+		public void SetSoundOkKeepsTheFileAndCancelLeavesIt()
 		{
 			string wav = Path.Combine(Program.NewOptionsFolder(), "ding.wav");
 			MainForm form = Program.Start();
 			File.WriteAllText(wav, "RIFF");
 			List<string> shown = new List<string>();
+			int boxes = 0;
 			using (Dialogs dialogs = Answer(f =>
 			{
 				if (f is KeyManage) { Program.Click(f, "bFriends"); Program.Click(f, "bClose"); }
@@ -68,7 +69,7 @@ namespace JustInbox.Tests
 					shown.Add(path.Text);
 					Program.Click(f, "bTest");
 					path.Text = shown.Count == 1 ? wav : "other.wav";
-					Program.Field<CheckBox>(f, "cBSoundOn").Checked = shown.Count == 1;
+					boxes += f.Controls.OfType<CheckBox>().Count();
 					Program.Click(f, shown.Count == 1 ? "bOK" : "bCancel");
 				}
 				else Dialogs.Press(f, DialogResult.OK);
@@ -80,7 +81,9 @@ namespace JustInbox.Tests
 			}
 			Assert.Equal(new[] { GlobalData.gDummySoundPath, wav }, shown);
 			Assert.Equal(wav, GlobalData.gFriendSoundPath);
-			Assert.True(GlobalData.gFriendsSound);
+			// The main window's box alone turns the sound on and off.
+			Assert.Equal(0, boxes);
+			Assert.False(GlobalData.gFriendsSound);
 			Program.Stop(form);
 		}
 

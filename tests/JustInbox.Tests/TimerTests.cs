@@ -79,18 +79,25 @@ namespace JustInbox.Tests
 			}
 		}
 
+		// A start with mail from a friend waiting, and a short timer.
+		private static MainForm StartWithMailFromAFriend(Pop3Server server)
+		{
+			server.AddBox("ann", "pw", Pop3Server.Message("alice@example.com", "Hi", "c"));
+			Program.Account(0, "Ann", server, "ann", "pw");
+			MainForm form = Program.Start();
+			GlobalData.gFriends[0] = "alice@";
+			GlobalData.gFriendsInUse = 1;
+			GlobalData.gTimerWait = 300;
+			return form;
+		}
+
 		[Fact]
 		public void FriendPopupShowsInTimerModeUntilSuspended()
 		{
 			Program.NewOptionsFolder();
 			using (Pop3Server server = new Pop3Server())
 			{
-				server.AddBox("ann", "pw", Pop3Server.Message("alice@example.com", "Hi", "c"));
-				Program.Account(0, "Ann", server, "ann", "pw");
-				MainForm form = Program.Start();
-				GlobalData.gFriends[0] = "alice@";
-				GlobalData.gFriendsInUse = 1;
-				GlobalData.gTimerWait = 300;
+				MainForm form = StartWithMailFromAFriend(server);
 				using (Dialogs dialogs = new Dialogs((dialog, text) => Program.Click(dialog, "bSuspend")))
 				{
 					Program.Toolbar(form, "TimerButton");
@@ -102,6 +109,44 @@ namespace JustInbox.Tests
 					Assert.Single(dialogs.Seen);
 				}
 				Program.Menu(form, "menuItem3");
+				Program.Stop(form);
+			}
+		}
+
+		[Fact]
+		public void FriendPopupOpenShowsTheWindowAndTheTimerStaysOff()
+		{
+			Program.NewOptionsFolder();
+			using (Pop3Server server = new Pop3Server())
+			{
+				MainForm form = StartWithMailFromAFriend(server);
+				using (new Dialogs((dialog, text) => Program.Click(dialog, "bPreview")))
+				{
+					Program.Toolbar(form, "TimerButton");
+					Wait(800);
+				}
+				Assert.True(form.Visible);
+				Assert.False(form.WaitTimer.Enabled);
+				Assert.Equal(1, Checks(server, "ann"));
+				Program.Stop(form);
+			}
+		}
+
+		[Fact]
+		public void StartTimerRunFromTheMenuLetsTheTrayStopIt()
+		{
+			Program.NewOptionsFolder();
+			using (Pop3Server server = new Pop3Server())
+			{
+				server.AddBox("ann", "pw");
+				Program.Account(0, "Ann", server, "ann", "pw");
+				MainForm form = Program.Start();
+				Program.Menu(form, "menuItem6");
+				Assert.Equal(1, Checks(server, "ann"));
+				Assert.False(Program.Field<MenuItem>(form, "CmenuItem6").Enabled);
+				Assert.True(Program.Field<MenuItem>(form, "menuItem3").Enabled);
+				Program.Menu(form, "menuItem3");
+				Assert.False(form.WaitTimer.Enabled);
 				Program.Stop(form);
 			}
 		}
