@@ -77,7 +77,6 @@ namespace JustInbox.Tests
 
 		public static void Stop(MainForm form)
 		{
-			form.notifyIcon1.Visible = false;
 			form.Dispose();
 			Pump();
 		}
