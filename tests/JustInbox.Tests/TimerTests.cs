@@ -207,18 +207,19 @@ namespace JustInbox.Tests
 			using (Dialogs dialogs = Dialogs.Accept())
 			{
 				Program.Toolbar(form, "help");
-				Assert.Contains("Help File not found", dialogs.Seen[0]);
-				File.WriteAllText(help, "help");
+				Program.Menu(form, "MmenuItem9");
+				Assert.All(dialogs.Seen, seen => Assert.DoesNotContain("Help File not found", seen));
+				int seenWithTheFile = dialogs.Seen.Count;
+				File.Move(help, help + ".aside");
 				try
 				{
-					Program.Menu(form, "MmenuItem9");
+					Program.Toolbar(form, "help");
 				}
 				finally
 				{
-					File.Delete(help);
+					File.Move(help + ".aside", help);
 				}
-				Assert.Equal(2, dialogs.Seen.Count);
-				Assert.DoesNotContain("Help File not found", dialogs.Seen[1]);
+				Assert.Equal("JustInbox - No Help File: Help File not found. Uninstalling and then Installing JustInbox may solve this problem.", dialogs.Seen[seenWithTheFile]);
 			}
 			Program.Stop(form);
 		}
