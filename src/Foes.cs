@@ -183,6 +183,7 @@ namespace JustInbox
 			{
 				if (MyAddFoesDialogBox.tAddFoe.Text.Length == 0)
 				{
+					MyAddFoesDialogBox.Dispose();
 					return;
 				}
 				// New identifiers start checked, so they are selected for deletion. JunkList is
@@ -316,7 +317,7 @@ namespace JustInbox
 			for(i1 = 0; i1 < GlobalData.gFoesInUse; i1++)
 			{
 				JunkList.Items.Add(GlobalData.gFoes[i1]);
-				JunkList.SetItemChecked(i1, GlobalData.gFoesSelectFlag[i1]);
+				JunkList.SetItemChecked(JunkList.Items.IndexOf(GlobalData.gFoes[i1]), GlobalData.gFoesSelectFlag[i1]);
 			}
 			return;
 		}
@@ -354,7 +355,7 @@ namespace JustInbox
 			FoeSer.fFoesSelectFlag = GlobalData.gFoesSelectFlag;
 			
 			IFormatter formatter = new BinaryFormatter();
-			FileStream gFileStream = new FileStream(gFilePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
+			FileStream gFileStream = new FileStream(gFilePath, FileMode.Create, FileAccess.Write, FileShare.None);
 			// The values are written as five separate objects in this order: count, icon, colour,
 			// identifiers, flags. Whatever reads FoesVars.dat must deserialize them in the same
 			// order.

@@ -253,6 +253,7 @@ namespace JustInbox
 				// An empty address is dropped without any message.
 				if(fForm.AddAddress.Text.Length == 0)
 				{
+					fForm.Dispose();
 					return;
 				}
 				FriendsList.Items.Add(fForm.AddAddress.Text);
@@ -339,7 +340,7 @@ namespace JustInbox
 			IFormatter formatter = new BinaryFormatter();
 			Stream stream = new FileStream(
 				filePath,
-				FileMode.OpenOrCreate,
+				FileMode.Create,
 				FileAccess.Write,
 				FileShare.None);
 				// The file is seven separate BinaryFormatter records in this order: count, icon,

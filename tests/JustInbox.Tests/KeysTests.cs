@@ -88,6 +88,35 @@ namespace JustInbox.Tests
 		}
 
 		[Fact]
+		public void JunkIdentifiersKeepTheirSelectionWhenAnAddIsNotSaved()
+		{
+			Program.NewOptionsFolder();
+			MainForm form = Program.Start();
+			int opened = 0;
+			List<string> reopened = null;
+			Queue<string> entries = new Queue<string>(new[] { "ZEBRA", "APPLE" });
+			using (Answer(f =>
+			{
+				if (f is KeyManage) { Program.Click(f, "bFoes"); Program.Click(f, "bFoes"); Program.Click(f, "bFoes"); Program.Click(f, "bClose"); }
+				else if (f is Foes && ++opened == 1) { Program.Click(f, "bAdd"); Program.Click(f, "bOK"); }
+				else if (f is Foes && opened == 2) { Program.Click(f, "bAdd"); Dialogs.Press(f, DialogResult.Cancel); }
+				else if (f is Foes)
+				{
+					reopened = Program.Field<CheckedListBox>(f, "JunkList").CheckedItems.Cast<string>().ToList();
+					Dialogs.Press(f, DialogResult.Cancel);
+				}
+				else { ((AddFoes)f).tAddFoe.Text = entries.Dequeue(); f.AcceptButton.PerformClick(); }
+			}))
+			{
+				Program.Toolbar(form, "KeySearch");
+			}
+			// ZEBRA was saved selected. APPLE, added after it but closed without OK, sorts before
+			// it, so the list is loaded again from identifiers stored out of order.
+			Assert.Equal(new[] { "ZEBRA" }, reopened);
+			Program.Stop(form);
+		}
+
+		[Fact]
 		public void ViewHitsShowsTheHitsOfEachJunkIdentifier()
 		{
 			Program.NewOptionsFolder();
