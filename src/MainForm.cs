@@ -16,6 +16,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 
   public partial class MainForm : System.Windows.Forms.Form
@@ -883,7 +884,7 @@ using System.Net.Sockets;
     {
       if (e.KeyCode == System.Windows.Forms.Keys.Delete)
       {
-        if (GlobalData.gStartupAuto)
+        if (GlobalData.gAutoFlag)
         {
           return;
         }
@@ -1426,13 +1427,15 @@ using System.Net.Sockets;
                   continue; //'Next EmailServer
                 }
 
+                //'The password goes over TLS where the server offers it
+                SslStream tls = POP3.StartTls(socketTCP, EmailServer);
                 //'Send USER command
                 textLine = "USER " + EmailAccount + "\r\n";
                 byte[] dataBuffer = Encoding.ASCII.GetBytes(textLine);
-                bytesSent = socketTCP.Send(dataBuffer);
+                bytesSent = POP3.Send(socketTCP, tls, dataBuffer);
 
                 //'await response
-                bytesRec = socketTCP.Receive(Buffer);
+                bytesRec = POP3.Receive(socketTCP, tls, Buffer, Buffer.Length);
                 response = Encoding.ASCII.GetString(Buffer, 0, bytesRec);
 
 
@@ -1448,11 +1451,11 @@ using System.Net.Sockets;
                 //'Send PASS command
                 textLine = "PASS " + PasswordGiven + crlf;
                 dataBuffer = Encoding.ASCII.GetBytes(textLine);
-                bytesSent = socketTCP.Send(dataBuffer);
+                bytesSent = POP3.Send(socketTCP, tls, dataBuffer);
 
 
                 //'await response
-                bytesRec = socketTCP.Receive(Buffer);
+                bytesRec = POP3.Receive(socketTCP, tls, Buffer, Buffer.Length);
                 response = Encoding.ASCII.GetString(Buffer, 0, bytesRec);
 
 
@@ -1460,11 +1463,11 @@ using System.Net.Sockets;
                 {
                   string quit = "QUIT" + crlf;
                   dataBuffer = Encoding.ASCII.GetBytes(quit);
-                  bytesSent = socketTCP.Send(dataBuffer);
+                  bytesSent = POP3.Send(socketTCP, tls, dataBuffer);
 
 
                   //'await response
-                  bytesRec = socketTCP.Receive(Buffer);
+                  bytesRec = POP3.Receive(socketTCP, tls, Buffer, Buffer.Length);
                   response = Encoding.ASCII.GetString(Buffer, 0, bytesRec);
                   sbLog.Append("Login Failed (Password stage) " + EmailServer);
                   sbLog.Append(" " + DateTime.Now);
@@ -1493,11 +1496,11 @@ using System.Net.Sockets;
                   //'Delete the message
                   textLine = "DELE " + MsgNo[ix] + crlf;
                   dataBuffer = Encoding.ASCII.GetBytes(textLine);
-                  bytesSent = socketTCP.Send(dataBuffer);
+                  bytesSent = POP3.Send(socketTCP, tls, dataBuffer);
 
 
                   //'await response
-                  bytesRec = socketTCP.Receive(Buffer, 1024, 0);
+                  bytesRec = POP3.Receive(socketTCP, tls, Buffer, 1024);
                   response = Encoding.ASCII.GetString(Buffer, 0, bytesRec);
 
 
@@ -1505,11 +1508,11 @@ using System.Net.Sockets;
                   {
                     textLine = "QUIT" + crlf;
                     dataBuffer = Encoding.ASCII.GetBytes(textLine);
-                    bytesSent = socketTCP.Send(dataBuffer);
+                    bytesSent = POP3.Send(socketTCP, tls, dataBuffer);
 
 
                     //'await response
-                    bytesRec = socketTCP.Receive(Buffer);
+                    bytesRec = POP3.Receive(socketTCP, tls, Buffer, Buffer.Length);
 
                     socketTCP.Shutdown(SocketShutdown.Both);
                     socketTCP.Close();
@@ -1537,11 +1540,11 @@ using System.Net.Sockets;
 
                   dataBuffer = Encoding.ASCII.GetBytes(quit);
 
-                  bytesSent = socketTCP.Send(dataBuffer);
+                  bytesSent = POP3.Send(socketTCP, tls, dataBuffer);
 
 
                   //'await response
-                  bytesRec = socketTCP.Receive(Buffer);
+                  bytesRec = POP3.Receive(socketTCP, tls, Buffer, Buffer.Length);
                   response = Encoding.ASCII.GetString(Buffer, 0, bytesRec);
 
                   socketTCP.Shutdown(SocketShutdown.Both);
@@ -1555,6 +1558,7 @@ using System.Net.Sockets;
               }
               catch (System.Net.Sockets.SocketException)
               {
+                socketTCP.Close();
                 String ErrID = "No Response from Server " + EmailAccount + "@" + EmailServer;
                 sbLog.Append(ErrID);
                 sbLog.Append(" " + DateTime.Now);
@@ -1567,6 +1571,7 @@ using System.Net.Sockets;
 
               catch (Exception eix)
               {
+                socketTCP.Close();
                 String ErrID = "Exception " + EmailAccount + "@" + EmailServer;
                 sbLog.Append(ErrID + eix.ToString());
                 sbLog.Append(" " + DateTime.Now);

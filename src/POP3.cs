@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
@@ -198,6 +199,7 @@ namespace JustInbox
             int index;
             Byte[] bytesReceived = new Byte[8192];
             Byte[] bytesSent;
+            SslStream tlsStream = null;
             sbConnectLog.Append(crlf + "---> " + title);
             sbConnectLog.Append(crlf + "Opening Account at " + server);
             sbConnectLog.Append(" " + DateTime.Now);
@@ -261,12 +263,14 @@ namespace JustInbox
                     socketTCP.Close();
                     return 0;
                 }
+                // the password goes over TLS where the server offers it
+                tlsStream = StartTls(socketTCP, server);
                 // send user
                 sendString = "USER " + StripLineBreaks(account) + "\r\n";
                 bytesSent = Encoding.ASCII.GetBytes(sendString);
-                socketTCP.Send(bytesSent);
+                Send(socketTCP, tlsStream, bytesSent);
                 // recv
-                bytesRec = socketTCP.Receive(bytesReceived);
+                bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                 recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                 if (recString.Substring(0, 3) != "+OK")
                 {
@@ -281,17 +285,17 @@ namespace JustInbox
                 // send pass
                 sendString = "PASS " + StripLineBreaks(password) + crlf;
                 bytesSent = Encoding.ASCII.GetBytes(sendString);
-                socketTCP.Send(bytesSent);
+                Send(socketTCP, tlsStream, bytesSent);
                 // recv
-                bytesRec = socketTCP.Receive(bytesReceived);
+                bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                 recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                 if (recString.Length < 3)
                 {
                     GlobalData.gMsgError = true;
                     sendString = "QUIT" + crlf;
                     bytesSent = Encoding.ASCII.GetBytes(sendString);
-                    socketTCP.Send(bytesSent);
-                    bytesRec = socketTCP.Receive(bytesReceived);
+                    Send(socketTCP, tlsStream, bytesSent);
+                    bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                     recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                     sbConnectLog.Append("Login Failed (Password stage) " + server);
                     sbConnectLog.Append(" " + DateTime.Now);
@@ -305,8 +309,8 @@ namespace JustInbox
                     GlobalData.gMsgError = true;
                     sendString = "QUIT" + crlf;
                     bytesSent = Encoding.ASCII.GetBytes(sendString);
-                    socketTCP.Send(bytesSent);
-                    bytesRec = socketTCP.Receive(bytesReceived);
+                    Send(socketTCP, tlsStream, bytesSent);
+                    bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                     recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                     sbConnectLog.Append("Login Failed (Password stage) " + server);
                     sbConnectLog.Append(" " + DateTime.Now);
@@ -322,17 +326,17 @@ namespace JustInbox
                 // send stat
                 sendString = "STAT" + crlf;
                 bytesSent = Encoding.ASCII.GetBytes(sendString);
-                socketTCP.Send(bytesSent);
+                Send(socketTCP, tlsStream, bytesSent);
                 // Receive message
-                bytesRec = socketTCP.Receive(bytesReceived);
+                bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                 recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                 if (recString.Substring(0, 3) != "+OK")
                 {
                     GlobalData.gMsgError = true;
                     sendString = "QUIT" + crlf;
                     bytesSent = Encoding.ASCII.GetBytes(sendString);
-                    socketTCP.Send(bytesSent);
-                    bytesRec = socketTCP.Receive(bytesReceived);
+                    Send(socketTCP, tlsStream, bytesSent);
+                    bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                     recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                     sbConnectLog.Append("Failure with account  " + server);
                     sbConnectLog.Append(" " + DateTime.Now);
@@ -359,8 +363,8 @@ namespace JustInbox
                 {
                     sendString = "QUIT" + crlf;
                     bytesSent = Encoding.ASCII.GetBytes(sendString);
-                    socketTCP.Send(bytesSent);
-                    bytesRec = socketTCP.Receive(bytesReceived);
+                    Send(socketTCP, tlsStream, bytesSent);
+                    bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                     recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                     sbConnectLog.Append("No messages from " + server);
                     sbConnectLog.Append(" " + DateTime.Now);
@@ -373,16 +377,16 @@ namespace JustInbox
                 // send list 
                 sendString = "LIST" + crlf;
                 bytesSent = Encoding.ASCII.GetBytes(sendString);
-                socketTCP.Send(bytesSent);
+                Send(socketTCP, tlsStream, bytesSent);
                 // Receive message
-                bytesRec = socketTCP.Receive(bytesReceived, 1024, SocketFlags.None);
+                bytesRec = Receive(socketTCP, tlsStream, bytesReceived, 1024);
                 recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                 index = recString.IndexOf(endMsg);
                 if (index < 0)
                 {
                     while (bytesRec > 0)
                     {
-                        bytesRec = socketTCP.Receive(bytesReceived, 1024, SocketFlags.None);
+                        bytesRec = Receive(socketTCP, tlsStream, bytesReceived, 1024);
                         recString = recString + Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                         index = recString.IndexOf(endMsg);
                         if (index > 0) break;
@@ -394,8 +398,8 @@ namespace JustInbox
                     GlobalData.gMsgError = true;
                     sendString = "QUIT" + crlf;
                     bytesSent = Encoding.ASCII.GetBytes(sendString);
-                    socketTCP.Send(bytesSent);
-                    bytesRec = socketTCP.Receive(bytesReceived);
+                    Send(socketTCP, tlsStream, bytesSent);
+                    bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                     socketTCP.Shutdown(SocketShutdown.Both);
                     socketTCP.Close();
                     return 0;
@@ -441,17 +445,17 @@ namespace JustInbox
 
                     sendString = "TOP " + cAcntMsgNo.ToString() + " " + cLines + crlf;
                     bytesSent = Encoding.ASCII.GetBytes(sendString);
-                    socketTCP.Send(bytesSent);
+                    Send(socketTCP, tlsStream, bytesSent);
 
                     // now receive the message
-                    bytesRec = socketTCP.Receive(bytesReceived, 1024, SocketFlags.None);
+                    bytesRec = Receive(socketTCP, tlsStream, bytesReceived, 1024);
                     cMsgBuf = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                     index = cMsgBuf.IndexOf(endMsg);
                     if (index < 0)
                     {
                         while (bytesRec > 0)
                         {
-                            bytesRec = socketTCP.Receive(bytesReceived, 1024, SocketFlags.None);
+                            bytesRec = Receive(socketTCP, tlsStream, bytesReceived, 1024);
                             cMsgBuf = cMsgBuf + Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                             index = cMsgBuf.IndexOf(endMsg);
                             if (index > 0) break;
@@ -526,14 +530,15 @@ namespace JustInbox
                 // quit and close
                 sendString = "QUIT" + crlf;
                 bytesSent = Encoding.ASCII.GetBytes(sendString);
-                socketTCP.Send(bytesSent);
-                bytesRec = socketTCP.Receive(bytesReceived);
+                Send(socketTCP, tlsStream, bytesSent);
+                bytesRec = Receive(socketTCP, tlsStream, bytesReceived, bytesReceived.Length);
                 recString = Encoding.ASCII.GetString(bytesReceived, 0, bytesRec);
                 socketTCP.Shutdown(SocketShutdown.Both);
                 socketTCP.Close();
             }
             catch (SocketException)
             {
+                socketTCP.Close();
                 String cError = "Server not responding " + account;
                 GlobalData.gMsgError = true;
                 sbConnectLog.Append(cError);
@@ -542,6 +547,7 @@ namespace JustInbox
             }
             catch (Exception tException)
             {
+                socketTCP.Close();
                 GlobalData.gMsgError = true;
                 String cError = "Exception " + account;
                 sbConnectLog.Append(cError + tException.ToString());
@@ -558,6 +564,37 @@ namespace JustInbox
             sbConnectLog.Append(" " + DateTime.Now);
             sbConnectLog.Append(crlf);
             return 0;
+        }
+
+        //**************************************************************
+        // Asks the server for TLS (STLS, RFC 2595) before the password is sent. A server
+        // that does not offer it answers -ERR, and the session stays plain.
+        public static SslStream StartTls(Socket socket, String host)
+        {
+            Byte[] reply = new Byte[1024];
+            socket.Send(Encoding.ASCII.GetBytes("STLS\r\n"));
+            int bytesRec = socket.Receive(reply);
+            if (!Encoding.ASCII.GetString(reply, 0, bytesRec).StartsWith("+OK"))
+            {
+                return null;
+            }
+            SslStream tls = new SslStream(new NetworkStream(socket));
+            tls.AuthenticateAsClient(host);
+            return tls;
+        }
+
+        // Send and Receive use the TLS stream once StartTls has begun it, else the socket.
+        public static int Send(Socket socket, SslStream tls, Byte[] bytes)
+        {
+            if (tls == null) return socket.Send(bytes);
+            tls.Write(bytes, 0, bytes.Length);
+            return bytes.Length;
+        }
+
+        public static int Receive(Socket socket, SslStream tls, Byte[] buffer, int size)
+        {
+            if (tls == null) return socket.Receive(buffer, size, SocketFlags.None);
+            return tls.Read(buffer, 0, size);
         }
 
         public int GetHeaders(ref String cMsgBuf, ref String[] cHeaders)

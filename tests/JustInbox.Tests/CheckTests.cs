@@ -61,6 +61,31 @@ namespace JustInbox.Tests
 		}
 
 		[Fact]
+		public void ThePasswordGoesOverTlsWhereTheServerOffersIt()
+		{
+			Program.NewOptionsFolder();
+			using (Pop3Server server = new Pop3Server())
+			{
+				server.OfferTls();
+				server.AddBox("ann", "pw1", Pop3Server.Message("carol@example.com", "Lunch", "hi"), Pop3Server.Message("dave@example.com", "Spam", "buy"));
+				Program.Account(0, "Ann", server, "ann", "pw1");
+				setup.PutServer(0, "localhost");
+				MainForm form = Program.Start();
+				using (Dialogs dialogs = Dialogs.Accept())
+				{
+					Program.Toolbar(form, "DownloadNow");
+					Assert.Empty(dialogs.Seen);
+					Assert.Equal(2, form.listView1.Items.Count);
+					// The deletion session logs in again, over TLS too.
+					form.listView1.Items[1].Selected = true;
+					Program.Toolbar(form, "DeleteMail");
+				}
+				Assert.Contains("Subject: Lunch", Assert.Single(server.Boxes["ann"]));
+				Program.Stop(form);
+			}
+		}
+
+		[Fact]
 		public void WrongPasswordTellsOfNoConnectionAndIsLogged()
 		{
 			Program.NewOptionsFolder();

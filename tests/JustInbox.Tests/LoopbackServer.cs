@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -7,8 +8,8 @@ using System.Threading;
 namespace JustInbox.Tests
 {
 	/// <summary>
-	/// A responder on 127.0.0.1 and a free port: it takes one connection at a time and hands it
-	/// to Session until Dispose.
+	/// A responder on 127.0.0.1 and a free port: it takes one connection at a time and hands its
+	/// stream to Session until Dispose.
 	/// </summary>
 	public abstract class LoopbackServer : IDisposable
 	{
@@ -27,7 +28,7 @@ namespace JustInbox.Tests
 			get { return ((IPEndPoint)listener.LocalEndpoint).Port; }
 		}
 
-		protected abstract void Session(Socket socket);
+		protected abstract void Session(Stream stream);
 
 		private void Serve()
 		{
@@ -37,11 +38,14 @@ namespace JustInbox.Tests
 				{
 					using (Socket socket = listener.AcceptSocket())
 					{
-						Session(socket);
+						Session(new NetworkStream(socket));
 					}
 				}
 			}
 			catch (SocketException)
+			{
+			}
+			catch (IOException)
 			{
 			}
 			catch (ObjectDisposedException)
@@ -49,14 +53,15 @@ namespace JustInbox.Tests
 			}
 		}
 
-		protected static void Send(Socket socket, string line)
+		protected static void Send(Stream stream, string line)
 		{
-			SendRaw(socket, line + "\r\n");
+			SendRaw(stream, line + "\r\n");
 		}
 
-		protected static void SendRaw(Socket socket, string text)
+		protected static void SendRaw(Stream stream, string text)
 		{
-			socket.Send(Encoding.ASCII.GetBytes(text));
+			byte[] bytes = Encoding.ASCII.GetBytes(text);
+			stream.Write(bytes, 0, bytes.Length);
 		}
 
 		public void Dispose()

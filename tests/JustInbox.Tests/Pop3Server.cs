@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Sockets;
+using System.IO;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
 namespace JustInbox.Tests
 {
 	/// <summary>
 	/// A small POP3 responder on 127.0.0.1 for the tests: mailboxes by user and password, and the
-	/// commands the program sends (USER, PASS, STAT, LIST, TOP, DELE, QUIT). DELE takes effect at
-	/// QUIT, as in POP3. Each command is kept in Commands as "user: COMMAND".
+	/// commands the program sends (STLS, USER, PASS, STAT, LIST, TOP, DELE, QUIT). DELE takes effect
+	/// at QUIT, as in POP3. Each command is kept in Commands as "user: COMMAND".
 	/// </summary>
 	public sealed class Pop3Server : LoopbackServer
 	{
@@ -16,6 +18,22 @@ namespace JustInbox.Tests
 		public readonly Dictionary<string, List<string>> Boxes = new Dictionary<string, List<string>>();
 		public readonly HashSet<int> RefuseDele = new HashSet<int>();
 		private readonly Dictionary<string, string> passwords = new Dictionary<string, string>();
+		private X509Certificate2 certificate;
+
+		/// <summary>
+		/// Offers STLS with a certificate for localhost, which it puts in the Mono trust store of the
+		/// options folder, and from then on takes no password before TLS.
+		/// </summary>
+		public void OfferTls()
+		{
+			string folder = Path.GetDirectoryName(typeof(Pop3Server).Assembly.Location);
+			string trust = Path.Combine(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), ".mono", "new-certs", "Trust");
+			Directory.CreateDirectory(trust);
+			// Mono's TLS finds a trusted certificate by OpenSSL's hash of its subject.
+			File.Copy(Path.Combine(folder, "localhost.pem"), Path.Combine(trust, "ce275665.0"));
+			certificate = new X509Certificate2(Path.Combine(folder, "localhost.pfx"), "");
+		}
+
 		public void AddBox(string user, string password, params string[] messages)
 		{
 			lock (Boxes)
@@ -47,12 +65,12 @@ namespace JustInbox.Tests
 			return found;
 		}
 
-		protected override void Session(Socket socket)
+		protected override void Session(Stream stream)
 		{
 			string user = "";
 			List<string> box = null;
 			HashSet<int> deleted = new HashSet<int>();
-			Send(socket, "+OK ready");
+			Send(stream, "+OK ready");
 			byte[] buffer = new byte[4096];
 			string pending = "";
 			while (true)
@@ -60,9 +78,9 @@ namespace JustInbox.Tests
 				int n;
 				try
 				{
-					n = socket.Receive(buffer);
+					n = stream.Read(buffer, 0, buffer.Length);
 				}
-				catch (SocketException)
+				catch (IOException)
 				{
 					return;
 				}
@@ -84,27 +102,37 @@ namespace JustInbox.Tests
 					}
 					switch (verb)
 					{
+						case "STLS" when certificate != null:
+							Send(stream, "+OK begin TLS");
+							SslStream tls = new SslStream(stream);
+							tls.AuthenticateAsServer(certificate);
+							stream = tls;
+							break;
 						case "USER":
 							user = words.Length > 1 ? words[1] : "";
-							Send(socket, "+OK");
+							Send(stream, "+OK");
 							break;
 						case "PASS":
 							lock (Boxes)
 							{
 								string password;
-								if (passwords.TryGetValue(user, out password) && words.Length > 1 && words[1] == password)
+								if (certificate != null && !(stream is SslStream))
+								{
+									Send(stream, "-ERR no password before TLS");
+								}
+								else if (passwords.TryGetValue(user, out password) && words.Length > 1 && words[1] == password)
 								{
 									box = Boxes[user];
-									Send(socket, "+OK logged in");
+									Send(stream, "+OK logged in");
 								}
 								else
 								{
-									Send(socket, "-ERR invalid password");
+									Send(stream, "-ERR invalid password");
 								}
 							}
 							break;
 						case "STAT":
-							Send(socket, "+OK " + box.Count + " " + Total(box) + "");
+							Send(stream, "+OK " + box.Count + " " + Total(box) + "");
 							break;
 						case "LIST":
 							StringBuilder list = new StringBuilder("+OK " + box.Count + " messages\r\n");
@@ -112,25 +140,25 @@ namespace JustInbox.Tests
 							{
 								list.Append((i + 1) + " " + box[i].Length + "\r\n");
 							}
-							SendRaw(socket, list + ".\r\n");
+							SendRaw(stream, list + ".\r\n");
 							break;
 						case "TOP":
 							string message = box[int.Parse(words[1]) - 1];
 							int split = message.IndexOf("\r\n\r\n");
 							List<string> lines = new List<string>(message.Substring(split + 4).Split(new string[] { "\r\n" }, StringSplitOptions.None));
 							int keep = Math.Min(lines.Count, int.Parse(words[2]));
-							SendRaw(socket, "+OK\r\n" + message.Substring(0, split + 4) + string.Join("\r\n", lines.GetRange(0, keep).ToArray()) + "\r\n.\r\n");
+							SendRaw(stream, "+OK\r\n" + message.Substring(0, split + 4) + string.Join("\r\n", lines.GetRange(0, keep).ToArray()) + "\r\n.\r\n");
 							break;
 						case "DELE":
 							int number = int.Parse(words[1]);
 							if (RefuseDele.Contains(number))
 							{
-								Send(socket, "-ERR cannot delete");
+								Send(stream, "-ERR cannot delete");
 							}
 							else
 							{
 								deleted.Add(number);
-								Send(socket, "+OK deleted");
+								Send(stream, "+OK deleted");
 							}
 							break;
 						case "QUIT":
@@ -147,10 +175,10 @@ namespace JustInbox.Tests
 									}
 								}
 							}
-							Send(socket, "+OK bye");
+							Send(stream, "+OK bye");
 							return;
 						default:
-							Send(socket, "-ERR unknown");
+							Send(stream, "-ERR unknown");
 							break;
 					}
 				}

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Sockets;
+using System.IO;
 using System.Text;
 
 namespace JustInbox.Tests
@@ -13,14 +13,14 @@ namespace JustInbox.Tests
 	{
 		public readonly List<string> Mails = new List<string>();
 
-		protected override void Session(Socket socket)
+		protected override void Session(Stream stream)
 		{
-			Send(socket, "220 localhost ready");
+			Send(stream, "220 localhost ready");
 			string pending = "", rcpt = "";
 			bool data = false;
 			byte[] buffer = new byte[4096];
 			int n;
-			while ((n = socket.Receive(buffer)) > 0)
+			while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
 			{
 				pending += Encoding.ASCII.GetString(buffer, 0, n);
 				if (data)
@@ -36,7 +36,7 @@ namespace JustInbox.Tests
 					}
 					pending = pending.Substring(end + 5);
 					data = false;
-					Send(socket, "250 OK queued");
+					Send(stream, "250 OK queued");
 				}
 				int eol;
 				while (!data && (eol = pending.IndexOf("\r\n")) >= 0)
@@ -46,26 +46,26 @@ namespace JustInbox.Tests
 					string verb = line.Split(' ')[0].ToUpperInvariant();
 					if (verb == "EHLO" || verb == "HELO")
 					{
-						Send(socket, "250 localhost");
+						Send(stream, "250 localhost");
 					}
 					else if (verb == "RCPT")
 					{
 						rcpt = line.Substring(line.IndexOf(':') + 1).Trim('<', '>', ' ');
-						Send(socket, "250 OK");
+						Send(stream, "250 OK");
 					}
 					else if (verb == "DATA")
 					{
 						data = true;
-						Send(socket, "354 go ahead");
+						Send(stream, "354 go ahead");
 					}
 					else if (verb == "QUIT")
 					{
-						Send(socket, "221 bye");
+						Send(stream, "221 bye");
 						return;
 					}
 					else
 					{
-						Send(socket, "250 OK");
+						Send(stream, "250 OK");
 					}
 				}
 			}
