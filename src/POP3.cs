@@ -195,7 +195,7 @@ namespace JustInbox
             String recString;
             String sendString;
             int bytesRec;
-            int bytesRec2;
+            int headerEnd;
             int index;
             Byte[] bytesReceived = new Byte[8192];
             Byte[] bytesSent;
@@ -424,7 +424,7 @@ namespace JustInbox
                 int k = 0;
                 while (j < cTotalMsgs*2)
                 {
-                    sizes[k] = String.Copy(cMsgSizes[j]);
+                    sizes[k] = cMsgSizes[j];
                     j += 2;
                     k++;
                 }
@@ -465,8 +465,8 @@ namespace JustInbox
                     // decide whether to show the header for this connection
                     if (GlobalData.gShowHeaderFlag)
                     {
-                        bytesRec2 = cMsgBuf.IndexOf(crlf + crlf);
-                        cCurrentHeader = cMsgBuf.Substring(0, bytesRec2);
+                        headerEnd = cMsgBuf.IndexOf(crlf + crlf);
+                        cCurrentHeader = cMsgBuf.Substring(0, headerEnd);
                     }
                     else
                     {
