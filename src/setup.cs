@@ -36,7 +36,7 @@ public class setup
 	public static extern int Play(string SoundFile);
 
 	[DllImport( "setup.dll", CharSet = CharSet.Ansi )]
-	public static extern int Run(string SoundFile);
+	public static extern int Run(string ProgramFile);
 
 	[DllImport( "setup.dll", CharSet = CharSet.Ansi )]
 	public static extern int SetupWindows();
