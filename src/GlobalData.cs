@@ -51,8 +51,7 @@ namespace JustInbox
 		public static bool EDLinkClicked = false;
 		public static bool BuyLinkClicked = false;
 		/// <summary>
-		/// The account arrays below use a literal 10 rather than gMaxAccount, so the two must be
-		/// changed together.
+		/// The account arrays below are sized from gMaxAccount, so it must be declared above them.
 		/// </summary>
 		public static int gMaxAccount = 10;
 		public static int gScanMax = 5;
@@ -93,13 +92,13 @@ namespace JustInbox
 		/// One entry per message, so it is sized by gMaxMessages, not by the account count.
 		/// </summary>
 		public static string[] gAcntNo = new string[gMaxMessages];
-		public static string[] gServer = new string[10];
-		public static string[] gAccount = new string[10];
-		public static string[] gPassword = new string[10];
-		public static string[] gTitle = new string[10];
-		public static bool[] gActive = new bool[10];
-		public static bool[] gInUse = new bool[10];
-		public static int[] gPort = new int[10];
+		public static string[] gServer = new string[gMaxAccount];
+		public static string[] gAccount = new string[gMaxAccount];
+		public static string[] gPassword = new string[gMaxAccount];
+		public static string[] gTitle = new string[gMaxAccount];
+		public static bool[] gActive = new bool[gMaxAccount];
+		public static bool[] gInUse = new bool[gMaxAccount];
+		public static int[] gPort = new int[gMaxAccount];
 		public static int gHeaderIndex;
 		public static bool gShowHeaderFlag = true;
 		public static bool gTruncateFlag = true;
