@@ -1662,7 +1662,6 @@ using System.Net.Sockets;
       StringBuilder sbPath = new StringBuilder(2048);
       setup.CreateAppPath(sbPath);
       GlobalData.gOptionsPath = sbPath.ToString();
-      ToolTip toolTip1 = new System.Windows.Forms.ToolTip();
 
       Icon0 = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)this.TrayIcons.Images[0]).GetHicon());
       Icon1 = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)this.TrayIcons.Images[1]).GetHicon());
@@ -1671,22 +1670,21 @@ using System.Net.Sockets;
       Icon4 = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)this.TrayIcons.Images[4]).GetHicon());
       Icon5 = System.Drawing.Icon.FromHandle(((System.Drawing.Bitmap)this.TrayIcons.Images[5]).GetHicon());
 
-      Util Util2 = new Util();
-      IntPtr NInico = this.notifyIcon1.Icon.Handle;
+      Util util = new Util();
       string OptionsPath = GlobalData.gOptionsPath + "\\OptionsFile.dat";
       bool fileExists = File.Exists(OptionsPath);
       if (!fileExists)
       {
-        Util2.GetDefaults();
-        Util2.PutOptions(OptionsPath);
+        util.GetDefaults();
+        util.PutOptions(OptionsPath);
       }
       else
       {
-        int readOptions = Util2.GetOptions(OptionsPath);
+        int readOptions = util.GetOptions(OptionsPath);
         if (readOptions == -1)
         {
-          Util2.GetDefaults();
-          Util2.PutOptions(OptionsPath);
+          util.GetDefaults();
+          util.PutOptions(OptionsPath);
         }
       }
       //'Test for FriendsVars.dat and load up if present
@@ -1738,7 +1736,6 @@ using System.Net.Sockets;
         FileMode.Open, FileAccess.Read, FileShare.Read);
         //'Deserialize the values from the file and 
         //'assign them to the foe settings.
-        FoeSer Fer = new FoeSer();
         FoeSer.fFoesInUse = (int)formatter.Deserialize(streamRead);
         FoeSer.fFoesIcon = (int)formatter.Deserialize(streamRead);
         FoeSer.fFoesTextColor = (Color)formatter.Deserialize(streamRead);
@@ -1805,9 +1802,8 @@ using System.Net.Sockets;
         //'Deserialize the log text from the file.
         LogBuffer.Log = (string)formatter.Deserialize(streamRead);
         streamRead.Close();
-        Log dataLog = new Log();
         // Load up Log.Eventlog with previous content
-        Log.EventLog = String.Copy(LogBuffer.Log);
+        Log.EventLog = LogBuffer.Log;
       }
 
       OptionsPath = GlobalData.gOptionsPath + "\\Stats.dat";
@@ -1932,8 +1928,7 @@ using System.Net.Sockets;
 
       int i;
       StringBuilder sb = new StringBuilder(64);
-      sb.Append("");
-      for (i = 0; i <= 9; i++)
+      for (i = 0; i < GlobalData.gMaxAccount; i++)
       {
         setup.GetTitle(i, sb);
         GlobalData.gTitle[i] = sb.ToString();
@@ -1957,7 +1952,6 @@ using System.Net.Sockets;
       } //'for i
 
       StringBuilder sbSMTP = new StringBuilder(256);
-      sbSMTP.Append("");
 
       setup.GetSMTPServer(sbSMTP);
       GlobalData.gSMTPServer = sbSMTP.ToString();
