@@ -1277,32 +1277,28 @@ using System.Net.Sockets;
         if (!GlobalData.gAutoFlag)
         {
           string sel;
-          string plular;
+          string plural;
           DialogResult result;
           if (sIndices == 1)
           {
             sel = sIndices.ToString();
-            plular = " message ";
+            plural = " message ";
           }
           else
           {
             sel = sIndices.ToString();
-            plular = " messages ";
+            plural = " messages ";
           }
-          sb3.Append("You have selected " + sel + plular + " for deletion." + crlf + crlf);
-          sb3.Append("This will remove the " + plular + " permanently" + crlf);
+          sb3.Append("You have selected " + sel + plural + " for deletion." + crlf + crlf);
+          sb3.Append("This will remove the " + plural + " permanently" + crlf);
           sb3.Append("from the server.");
-          string sb4 = sb3.ToString();
-          string caption4 = "JustInbox  -  Deleting";
-          MessageBoxButtons buttons4 = MessageBoxButtons.OKCancel;
-          MessageBoxIcon icon4 = MessageBoxIcon.Exclamation;
-          result = MessageBox.Show(sb4, caption4, buttons4, icon4); //'Do the deletions
+          result = MessageBox.Show(sb3.ToString(), "JustInbox  -  Deleting", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation); //'Do the deletions
           if (result == DialogResult.Cancel)
           {
             return 0;
           }
           sbLog.Append(crlf + "Starting Deletions " + DateTime.Now + crlf);
-          sbLog.Append("Deleting " + sel + plular + crlf);
+          sbLog.Append("Deleting " + sel + plural + crlf);
         }
       }
       //'Do the deletions 
@@ -1354,15 +1350,14 @@ using System.Net.Sockets;
               int m = Convert.ToInt32(listView1.Items[i].SubItems[8].Text);
               string sacc = GlobalData.gMsgAccount[m];
               string sfrom = GlobalData.gMsgFrom[m];
-              sfrom.ToString();
               string subj = GlobalData.gMsgSubject[m];
               string ssize = GlobalData.gMsgSize[m];
               string sdate = GlobalData.gMsgDate[m];
               sbLog.Append(crlf + "Item to Delete: Account = " + sacc + crlf);
-              sbLog.Append("Sender: " + sfrom.ToString() + crlf);
-              sbLog.Append("Subject: " + subj.ToString() + "  ");
-              sbLog.Append("Size: " + ssize.ToString() + "K" + crlf);
-              sbLog.Append("Date Sent: " + sdate.ToString() + crlf + crlf);
+              sbLog.Append("Sender: " + sfrom + crlf);
+              sbLog.Append("Subject: " + subj + "  ");
+              sbLog.Append("Size: " + ssize + "K" + crlf);
+              sbLog.Append("Date Sent: " + sdate + crlf + crlf);
               selectedItems = selectedItems + 1;
               Application.DoEvents();
             }
@@ -1527,8 +1522,7 @@ using System.Net.Sockets;
                       DelForm.dMsgNo.Text = "";
                       DelForm.Hide();
                     }
-                    Log L12 = new Log();
-                    L12.UpdateLog(sbLog.ToString(), "Deleting");
+                    new Log().UpdateLog(sbLog.ToString(), "Deleting");
                     return 0;
                   }
                 }
@@ -1598,8 +1592,7 @@ using System.Net.Sockets;
         DelForm.dMsgNo.Text = "";
         DelForm.Hide();
       }
-      Log L13 = new Log();
-      L13.UpdateLog(sbLog.ToString(), "Deleting");
+      new Log().UpdateLog(sbLog.ToString(), "Deleting");
 
       if (GlobalData.gAutoDelete)
       {
