@@ -936,22 +936,22 @@ using System.Net.Sockets;
 
       }
 
-      StringBuilder sb4;
-      string sb5;
+      StringBuilder sbAcctInf;
+      string caption;
       if (!anyActFlag)
       { // No Accounts have been set up yet
         GlobalData.gAutoFlag = false;
-        sb4 = new StringBuilder();
-        sb4.Append("Accounts have not yet been set up.");
-        sb4.Append(GlobalData.CRLF + GlobalData.CRLF);
-        sb4.Append("Select 'Email Account Setup' from the Options menu");
+        sbAcctInf = new StringBuilder();
+        sbAcctInf.Append("Accounts have not yet been set up.");
+        sbAcctInf.Append(GlobalData.CRLF + GlobalData.CRLF);
+        sbAcctInf.Append("Select 'Email Account Setup' from the Options menu");
 
-        sb5 = "JustInbox - Account Set Up";
+        caption = "JustInbox - Account Set Up";
         // Stop timer in auto mode
         GlobalData.gAutoFlag = false;
         this.Show();
         this.TopMost = true;
-        MessageBox.Show(sb4.ToString(), sb5);
+        MessageBox.Show(sbAcctInf.ToString(), caption);
         this.TopMost = false;
         return;
       }
@@ -970,12 +970,12 @@ using System.Net.Sockets;
       if (!anyActFlag)
       { // No accounts are active
         GlobalData.gAutoFlag = false;
-        sb4 = new StringBuilder();
-        sb4.Append("There are no Active Accounts!.");
-        sb4.Append(GlobalData.CRLF + GlobalData.CRLF);
-        sb4.Append("Select 'Status' from the Main Toolbar");
+        sbAcctInf = new StringBuilder();
+        sbAcctInf.Append("There are no Active Accounts!.");
+        sbAcctInf.Append(GlobalData.CRLF + GlobalData.CRLF);
+        sbAcctInf.Append("Select 'Status' from the Main Toolbar");
 
-        sb5 = "JustInbox - No Active Accounts";
+        caption = "JustInbox - No Active Accounts";
         if (!GlobalData.gAutoFlag)
         { // As it is return to normal display
           this.TopMost = true;
@@ -983,7 +983,7 @@ using System.Net.Sockets;
           this.TopMost = false;
           this.mainToolbar.Refresh();
         }
-        MessageBox.Show(sb4.ToString(), sb5);
+        MessageBox.Show(sbAcctInf.ToString(), caption);
         return;
       } // processing if no active accounts
 
@@ -1053,24 +1053,24 @@ using System.Net.Sockets;
       {
         if (GlobalData.gMsgWaiting && GlobalData.gMsgError)
         {
-          sb5 = "JustInbox - Message Problem";
+          caption = "JustInbox - Message Problem";
           StringBuilder sbMsg = new StringBuilder();
           sbMsg.Append("Unable to connect to Mailbox.");
           sbMsg.Append(GlobalData.CRLF + GlobalData.CRLF);
           sbMsg.Append("Please check Internet connection & Logon then" + GlobalData.CRLF);
           sbMsg.Append("View Connect Log to see nature of error.");
-          MessageBox.Show(sbMsg.ToString(), sb5);
+          MessageBox.Show(sbMsg.ToString(), caption);
         }
 
         if (!GlobalData.gMsgWaiting && GlobalData.gMsgError)
         {
-          sb5 = "JustInbox - Message Problem";
+          caption = "JustInbox - Message Problem";
           StringBuilder sbMsg = new StringBuilder();
           sbMsg.Append("No Connection to Mailbox.");
           sbMsg.Append(GlobalData.CRLF + GlobalData.CRLF);
           sbMsg.Append("Please check Internet connection & Logon then" + GlobalData.CRLF);
           sbMsg.Append("View Connect Log to see nature of error.");
-          MessageBox.Show(sbMsg.ToString(), sb5);
+          MessageBox.Show(sbMsg.ToString(), caption);
         }
       }
 
@@ -1122,13 +1122,13 @@ using System.Net.Sockets;
       if (GlobalData.gMsgOflo)
       {
         GlobalData.gAutoFlag = false;
-        StringBuilder sb13 = new StringBuilder();
-        StringBuilder sb14 = new StringBuilder();
+        StringBuilder sbCaption = new StringBuilder();
+        StringBuilder sbOflo = new StringBuilder();
 
-        sb13.Append("JustInbox - Checked " + GlobalData.gMsgCount.ToString());
-        sb13.Append(" messages");
-        sb14.Append("Preset message limit has been reached.  Delete unwanted messages," + GlobalData.CRLF);
-        sb14.Append("then repeat download to examine more mail.");
+        sbCaption.Append("JustInbox - Checked " + GlobalData.gMsgCount.ToString());
+        sbCaption.Append(" messages");
+        sbOflo.Append("Preset message limit has been reached.  Delete unwanted messages," + GlobalData.CRLF);
+        sbOflo.Append("then repeat download to examine more mail.");
         this.WindowState = System.Windows.Forms.FormWindowState.Normal;
         this.Size = JustInboxSize;
         this.TopMost = true;
@@ -1137,7 +1137,7 @@ using System.Net.Sockets;
         this.mainToolbar.Refresh();
         this.listView1.Show();
         this.listView1.Focus();
-        MessageBox.Show(sb14.ToString(), sb13.ToString());
+        MessageBox.Show(sbOflo.ToString(), sbCaption.ToString());
         notifyIcon1.Text = "JustInbox - Timer Mode stopped - Message Limit Reached.";
         notifyIcon1.Icon = Icon0;
 
@@ -2207,7 +2207,7 @@ using System.Net.Sockets;
       string tempTag = e.Button.Tag.ToString();
       TrialEnd TE;
       TrialEnd TE1;
-      int DelX;
+      int TotDel;
       TrialEnd TE2;
       Log DataLog;
       TrialEnd TE3;
@@ -2244,8 +2244,8 @@ using System.Net.Sockets;
 
         case "DeleteMail": //hits DeleteMail
           this.Enabled = false;
-          DelX = DeleteUnwantedMail();
-          GlobalData.gTotDelMan += DelX;
+          TotDel = DeleteUnwantedMail();
+          GlobalData.gTotDelMan += TotDel;
           this.Enabled = true;
           this.listView1.Focus();
           this.mainToolbar.Refresh();
@@ -2401,7 +2401,7 @@ using System.Net.Sockets;
         return;
       }
       //'Before we terminate save the items which have to survive between program runs
-      string sentinelname = GlobalData.gOptionsPath + "\\Stats.dat";
+      string statsPath = GlobalData.gOptionsPath + "\\Stats.dat";
       StatBuffer statbuf = new StatBuffer();
       statbuf.bTotDownloads = GlobalData.gTotDownloads;
       statbuf.bTotDelMan = GlobalData.gTotDelMan;
@@ -2412,7 +2412,7 @@ using System.Net.Sockets;
       statbuf.bFriendSound = GlobalData.gFriendsSound;
 
       IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-      Stream streamWrite = new FileStream(sentinelname,
+      Stream streamWrite = new FileStream(statsPath,
       FileMode.Create, FileAccess.Write, FileShare.None);
 
       formatter.Serialize(streamWrite, statbuf.bTotDownloads);
@@ -2432,17 +2432,9 @@ using System.Net.Sockets;
       }
       else
       {
-      string dr5;
-      string caption5;
-      MessageBoxButtons buttons5;
-      DialogResult result5;
-
-      dr5 = "Shut Down JustInbox?";
-      caption5 = "JustInbox";
-      buttons5 = MessageBoxButtons.YesNo;
-      result5 = MessageBox.Show(this, dr5, caption5, buttons5);
+      DialogResult result = MessageBox.Show(this, "Shut Down JustInbox?", "JustInbox", MessageBoxButtons.YesNo);
       {
-        if (result5 == DialogResult.Yes)
+        if (result == DialogResult.Yes)
         {
           e.Cancel = false;
         
@@ -2508,7 +2500,7 @@ using System.Net.Sockets;
       }
 
       StringBuilder sbAcctInf;
-      string caption6;
+      string caption;
       if (!anyActFlag)
       {
         GlobalData.gAutoFlag = false; //' If ACCOUNTS NOT SET UP
@@ -2518,8 +2510,8 @@ using System.Net.Sockets;
         sbAcctInf.Append("Select 'Email Account Setup' from the Options menu");
         sbAcctInf.Append(GlobalData.CRLF);
         sbAcctInf.Append("or click the 'Accounts' button and open an account.");
-        caption6 = "JustInbox - Account Set Up";
-        MessageBox.Show(sbAcctInf.ToString(), caption6);
+        caption = "JustInbox - Account Set Up";
+        MessageBox.Show(sbAcctInf.ToString(), caption);
       }
       else
       {
@@ -2680,7 +2672,7 @@ using System.Net.Sockets;
       if (checkBox1.Checked)
       {
         GlobalData.gAutoDelete = true;
-        toolTip1.SetToolTip(((Control)pictureBox1), GlobalData.gAutoDeleteONToolTip);
+        toolTip1.SetToolTip(pictureBox1, GlobalData.gAutoDeleteONToolTip);
   
         checkBox1.Checked = true;
         checkBox1.Text = "Auto Delete is ON";
@@ -2689,7 +2681,7 @@ using System.Net.Sockets;
       else
       {
         GlobalData.gAutoDelete = false;
-        toolTip1.SetToolTip(((Control)pictureBox1), GlobalData.gAutoDeleteOFFToolTip);
+        toolTip1.SetToolTip(pictureBox1, GlobalData.gAutoDeleteOFFToolTip);
 
         checkBox1.Text = "Auto Delete is OFF";
         pictureBox1.Image = GlobalData.image_off;
