@@ -81,7 +81,7 @@ namespace JustInbox
 			this.bSetColor.TabIndex = 4;
 			this.bSetColor.Text = "&Set Color...";
 			this.toolTip1.SetToolTip(this.bSetColor, "Set color of the text of Junk messages on the main form.");
-			this.bSetColor.Click += new System.EventHandler(this.bColor_Click);
+			this.bSetColor.Click += new System.EventHandler(this.bSetColor_Click);
 			this.bHits.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.bHits.Location = new System.Drawing.Point(288, 176);
 			this.bHits.Name = "bHits";
@@ -96,7 +96,7 @@ namespace JustInbox
 			this.JunkList.Size = new System.Drawing.Size(248, 184);
 			this.JunkList.Sorted = true;
 			this.JunkList.TabIndex = 5;
-			this.JunkList.SelectedIndexChanged += new System.EventHandler(this.ckdListBox1_SelectedIndexChanged);
+			this.JunkList.SelectedIndexChanged += new System.EventHandler(this.JunkList_SelectedIndexChanged);
 			this.label2.ForeColor = System.Drawing.Color.FromArgb(192, 0, 0);
 			this.label2.Location = new System.Drawing.Point(16, 304);
 			this.label2.Name = "label2";
@@ -154,7 +154,7 @@ namespace JustInbox
 
 		}
 
-		private void ckdListBox1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void JunkList_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 		}
 
@@ -162,7 +162,7 @@ namespace JustInbox
 		{
 			// Check to see if we have storage for more Identifiers
 			//
-			int i001; StringBuilder sb1;
+			int i; StringBuilder sb1;
 			// The list count, not gFoesInUse, is checked against gMaxFoes so that gFoes and the
 			// other arrays always have room for the new entry and for CopyTo.
 			if(JunkList.Items.Count >= GlobalData.gMaxFoes)
@@ -194,9 +194,9 @@ namespace JustInbox
 				GlobalData.gFoesInUse++;
 				// Hit counts are kept by array position. A new entry can shift what each position
 				// means, so all counts in use are cleared, as label2 tells the user.
-				for (i001 = 0; i001 < GlobalData.gFoesInUse; i001++)
+				for (i = 0; i < GlobalData.gFoesInUse; i++)
 				{
-					GlobalData.gFoeHits[i001] = 0;
+					GlobalData.gFoeHits[i] = 0;
 				}
 			}
 			else if (MyAddFoesDialogBox.DialogResult == DialogResult.Cancel)
@@ -214,7 +214,7 @@ namespace JustInbox
 
 		private void bDelete_Click(object sender, System.EventArgs e)
 		{
-			int i002;	// counter
+			int i;
 			//
 			if (JunkList.SelectedIndex == -1)
 			{
@@ -241,29 +241,29 @@ namespace JustInbox
 			// gFoes, gFoesSelectFlag and gFoeHits matches list item i.
 			GlobalData.gFoesInUse = JunkList.Items.Count;
 			JunkList.Items.CopyTo(GlobalData.gFoes, 0);
-			for (i002 = 0; i002 <= JunkList.Items.Count - 1; i002++)
+			for (i = 0; i <= JunkList.Items.Count - 1; i++)
 			{
-				if (JunkList.GetItemChecked(i002))
+				if (JunkList.GetItemChecked(i))
 				{
-					GlobalData.gFoesSelectFlag[i002] = true;
+					GlobalData.gFoesSelectFlag[i] = true;
 				}
 				else
 				{
-					GlobalData.gFoesSelectFlag[i002] = false;
+					GlobalData.gFoesSelectFlag[i] = false;
 				}
 			}
 			Application.DoEvents();
 			//
 			// Clear the Hits statistics
 			//
-			for (i002 = 0; i002 < GlobalData.gFoesInUse; i002++)
+			for (i = 0; i < GlobalData.gFoesInUse; i++)
 			{
-				GlobalData.gFoeHits[i002] = 0;
+				GlobalData.gFoeHits[i] = 0;
 			}
 			return;
 		}
 		
-		private void bColor_Click(object sender, System.EventArgs e)
+		private void bSetColor_Click(object sender, System.EventArgs e)
 		{
 			// Let the User choose a display color for Junk messages
 			Color MyColor = new Color();
@@ -346,7 +346,7 @@ namespace JustInbox
 			//
 			// Now save to a dat file
 			//
-			string gFilePath = GlobalData.gOptionsPath + "\\FoesVars.dat";
+			string filePath = GlobalData.gOptionsPath + "\\FoesVars.dat";
 			//
 			FoeSer.fFoesIcon = GlobalData.gFoesIcon;
 			FoeSer.fFoesInUse = GlobalData.gFoesInUse;
@@ -355,16 +355,16 @@ namespace JustInbox
 			FoeSer.fFoesSelectFlag = GlobalData.gFoesSelectFlag;
 			
 			IFormatter formatter = new BinaryFormatter();
-			FileStream gFileStream = new FileStream(gFilePath, FileMode.Create, FileAccess.Write, FileShare.None);
+			FileStream fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None);
 			// The values are written as five separate objects in this order: count, icon, colour,
 			// identifiers, flags. Whatever reads FoesVars.dat must deserialize them in the same
 			// order.
-			formatter.Serialize(gFileStream, FoeSer.fFoesInUse);
-			formatter.Serialize(gFileStream, FoeSer.fFoesIcon);
-			formatter.Serialize(gFileStream, FoeSer.fFoesTextColor);
-			formatter.Serialize(gFileStream, FoeSer.fFoes);
-			formatter.Serialize(gFileStream, FoeSer.fFoesSelectFlag);
-			gFileStream.Close();
+			formatter.Serialize(fileStream, FoeSer.fFoesInUse);
+			formatter.Serialize(fileStream, FoeSer.fFoesIcon);
+			formatter.Serialize(fileStream, FoeSer.fFoesTextColor);
+			formatter.Serialize(fileStream, FoeSer.fFoes);
+			formatter.Serialize(fileStream, FoeSer.fFoesSelectFlag);
+			fileStream.Close();
 			//
 			Close();
 			return;
