@@ -33,7 +33,6 @@ namespace JustInbox
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-			FrnSer FrnS = new FrnSer();
 		}
 
 		/// <summary>

@@ -161,7 +161,6 @@ namespace JustInbox
 
 		private void bSuspend_Click(object sender, System.EventArgs e)
 		{
-			GlobalData g = new GlobalData();
 			GlobalData.gSuspendPopup = true;
 			PopupTimer.Enabled = false;
 			this.Close();
