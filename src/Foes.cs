@@ -266,7 +266,7 @@ namespace JustInbox
 		private void bSetColor_Click(object sender, System.EventArgs e)
 		{
 			// Let the User choose a display color for Junk messages
-			Color MyColor = new Color();
+			Color MyColor;
 
 			ColorDialog MyDialogBox = new ColorDialog();
 

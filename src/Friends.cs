@@ -362,17 +362,16 @@ namespace JustInbox
 		/// </summary>
 		private void bColor_Click(object sender, System.EventArgs e)
 		{
-			Color color1;
-			color1 = new Color();
+			Color color;
 			ColorDialog myColorDialog = new ColorDialog();
 			myColorDialog.AllowFullOpen = false;
 			myColorDialog.ShowHelp = true;
 			myColorDialog.Color = GlobalData.gFriendsTextColor;
 			if (myColorDialog.ShowDialog() == DialogResult.OK)
 			{
-				color1 = myColorDialog.Color;
-				this.lSample.ForeColor=color1;
-				GlobalData.gFriendsTextColor = color1;
+				color = myColorDialog.Color;
+				this.lSample.ForeColor=color;
+				GlobalData.gFriendsTextColor = color;
 			}
 		}
 
